@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A type with no members of its own.
+/// </summary>
+public class GameAssetBundles
+{
+}
