@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// TODO issue 7: CarCubeMap
+public class CarCubeMap : MonoBehaviour
+{
+}

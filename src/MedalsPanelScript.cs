@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// TODO issue 5: MedalsPanelScript
+public class MedalsPanelScript : MonoBehaviour
+{
+	public void OnMedalsPanel() { }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// TODO issue 5: TrackProgress
+public class TrackProgress : MonoBehaviour
+{
+	public string track;
+}
