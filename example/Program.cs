@@ -70,7 +70,7 @@ public static class Commands
 			case "unhover":
 				GameObject tButton = GameObject.Find(tArgument);
 				if(tButton == null || tButton.collider == null || !tButton.collider.enabled)
-					Console.WriteLine(tArgument + " can't be " + (tWords[0] == "click" ? "clicked" : "hovered"));
+					Host.output(tArgument + " can't be " + (tWords[0] == "click" ? "clicked" : "hovered"));
 				else if(tWords[0] == "click")
 					tButton.SendMessage("OnClick");
 				else
@@ -80,7 +80,7 @@ public static class Commands
 				foreach(GameObject tObject in UnityEngine.Object.FindSceneObjectsOfType(typeof(GameObject)))
 				{
 					if(tObject.name == tArgument)
-						Console.WriteLine(describe(tObject));
+						Host.output(describe(tObject));
 				}
 				break;
 			case "screen":
@@ -88,14 +88,17 @@ public static class Commands
 				{
 					UILabel tLabel = tObject.GetComponent<UILabel>();
 					UISprite tSprite = tObject.GetComponent<UISprite>();
-					if(tObject.active && tLabel != null && tLabel.text != string.Empty)
-						Console.WriteLine(tObject.name + ": \"" + tLabel.text + "\"");
-					if(tObject.active && tSprite != null)
-						Console.WriteLine(tObject.name + ": [" + tSprite.spriteName + "]");
+					// A widget with no colour left is not seen.
+					if(!tObject.active || tObject.GetComponent<UIWidget>() == null || tObject.GetComponent<UIWidget>().color.a <= 0)
+						continue;
+					if(tLabel != null && tLabel.text != string.Empty)
+						Host.output(tObject.name + ": \"" + tLabel.text + "\"");
+					if(tSprite != null)
+						Host.output(tObject.name + ": [" + tSprite.spriteName + "]");
 				}
 				break;
 			default:
-				Console.WriteLine("Unknown command: " + tWords[0] + " (wait S, key K, hold K S, type TEXT, click NAME, hover NAME, unhover NAME, show NAME, screen, quit)");
+				Host.output("Unknown command: " + tWords[0] + " (wait S, key K, hold K S, type TEXT, click NAME, hover NAME, unhover NAME, show NAME, screen, quit)");
 				break;
 		}
 		return true;

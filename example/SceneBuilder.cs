@@ -60,7 +60,8 @@ public class SceneBuilder
 		GameObject tObject = tAsset ? Host.buildAsset(() => new GameObject(tName)) : new GameObject(tName);
 		if(tAsset)
 			pAssets.Add(tObject);
-		if(tParent != null)
+		// A prefab's path only names it; it is not put into the scene.
+		if(tParent != null && tAsset == pAssets.Contains(tParent))
 		{
 			tObject.transform.parent = tParent.transform;
 			tObject.active = tParent.active;

@@ -16,10 +16,13 @@ public static class Scenes
 		{
 			"StartUp StartUp startUp=" + aStartUp + " myInterface=Interface myMenu=Menu myCamera=UI/Interface/Camera myAnchor=UI/Interface/Camera/Anchor myInterfacePanel=InterfacePanel",
 			"Localization Localization DontDestroyMe",
-			"UI",
+			"UI GenericFunctionsScript GlobalAudio",
 		};
 		tLines.AddRange(menu());
 		tLines.AddRange(race());
+		tLines.Add("UI/Fade sprite:Fade color=0,0,0,1 TweenColor enabled=false");
+		tLines.Add("UI/StarPrefab prefab sprite:Star ParticleSystem duration=1.5");
+		tLines.Add("UI/MedalPrefab prefab label TweenScale Destroy from=0,0,0 duration=3 eventReceiver=MedalPrefab callWhenFinished=DestroyMe");
 		return tLines;
 	}
 
@@ -82,6 +85,9 @@ public static class Scenes
 			"UI/Menu/HowToPlayPanel/HowToPlayControls label:HowToPlayControlsText",
 			"UI/Menu/HowToPlayPanel/HowToPlayPickUps label:HowToPlayPickUpsText",
 			"UI/Menu/MedalsPanel MedalsPanelScript off",
+			"UI/Menu/MedalsPanel/MedalsBackground sprite:PanelBackground",
+			"UI/Menu/MedalsPanel/MedalsHeader label:MedalsText",
+			"UI/Menu/MedalsPanel/Medals",
 			"UI/Menu/TrackPanel TrackPanelScript off",
 			"UI/Menu/TrackPanel/TrackBackground sprite:PanelBackground",
 			"UI/Menu/TrackPanel/TrackHeader label:TrackSelectText",
@@ -131,6 +137,10 @@ public static class Scenes
 			"UI/Menu/LoaderPanel/LoadingBar/LoadingBarFill UIFilledSprite",
 			"UI/Menu/LoaderPanel/TipLabel label",
 			"UI/Menu/TrackProgressPrefab prefab TrackProgress tag:PanelDynamic",
+			"UI/Menu/TrackProgressPrefab/EasyDone sprite:CupBronze",
+			"UI/Menu/TrackProgressPrefab/MediumDone sprite:CupSilver",
+			"UI/Menu/TrackProgressPrefab/HardDone sprite:CupGold",
+			"UI/Menu/TrackProgressPrefab/New sprite:New",
 		};
 		foreach(string tPanel in new string[] { "MenuPanel", "HowToPlayPanel", "MedalsPanel", "TrackPanel", "GameModePanel", "CarPanel" })
 		{
@@ -147,6 +157,12 @@ public static class Scenes
 			t.Add(tButton + "/TrackThumbLocked UISlicedSprite");
 			t.Add(tButton + "/Label label");
 			t.Add(tButton + "/LabelStroke label");
+		}
+		for(int i = 1; i <= 10; i++)
+		{
+			t.Add("UI/Menu/MedalsPanel/Medals/Medal" + i + " sprite:MedalLocked");
+			t.Add("UI/Menu/MedalsPanel/Medals/Medal" + i + "/Name label:Medal" + i + "NameText");
+			t.Add("UI/Menu/MedalsPanel/Medals/Medal" + i + "/Progress label");
 		}
 		foreach(string tDifficulty in new string[] { "Easy", "Medium", "Hard" })
 		{

@@ -126,12 +126,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Empties the world: no objects, no scenes, time and input back at the start, settings
-		/// at their defaults, PlayerPrefs in memory only.
+		/// Empties the world: every object destroyed, no scenes, time and input back at the start,
+		/// settings at their defaults, PlayerPrefs in memory only.
 		/// </summary>
 		public static void reset()
 		{
-			pRoots.Clear();
+			foreach(GameObject tRoot in pRoots.ToArray())
+				destroyNow(tRoot);
 			pScenes.Clear();
 			pDestroys.Clear();
 			pCoroutines.Clear();
