@@ -73,7 +73,7 @@ public static class Bundles
 			tTexture.name = aModel + "Skin" + i + "_Texture";
 			tTextures.Add(tTexture);
 		}
-		return bundle(null, new string[] { aModel + "_Prefab Renderer Rigidbody BoxCollider scale:2,1.4,4.2" }, tTextures.ToArray());
+		return bundle(null, new string[] { aModel + "_Prefab Renderer Rigidbody BoxCollider scale:2,1.4,4.2", aModel + "_Prefab/RearLights Renderer pos:0,0,-0.5 scale:0.9,0.1,0.01" }, tTextures.ToArray());
 	}
 
 	/// <summary>

@@ -1,6 +1,6 @@
 // The host's part: builds scene objects and prefabs from table lines, as the engine's editor
 // would have saved them. A line is a path, then its settings:
-//   off                   the object starts inactive
+//   off, on               the object starts inactive, or active under an inactive parent
 //   prefab                the object (and the lines below its path) is an asset, not in the scene
 //   TypeName              adds that component (BoxCollider, UISprite, MenuScript...)
 //   label:Key             a UILabel with a UILocalize of that key (no key: the code sets it)
@@ -79,8 +79,8 @@ public class SceneBuilder
 		string tValue = tColon < 0 ? null : aToken.Substring(tColon + 1);
 		if(aToken.IndexOf('=') > 0)
 			pSettings.Add(new KeyValuePair<GameObject, string>(aObject, aToken));
-		else if(aToken == "off")
-			aObject.active = false;
+		else if(aToken == "off" || aToken == "on")
+			aObject.active = aToken == "on";
 		else if(aToken == "prefab")
 			return;
 		else if(tKind == "label")

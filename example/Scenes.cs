@@ -132,7 +132,7 @@ public static class Scenes
 			"UI/Menu/CarPanel/RaceButton button:Menu.RaceButton label:RaceText",
 			"UI/Menu/LoaderPanel off",
 			"UI/Menu/LoaderPanel/LoadingValue label",
-			"UI/Menu/LoaderPanel/LoadingValueStroke label",
+			"UI/Menu/LoaderPanel/LoadingValueStroke label on",
 			"UI/Menu/LoaderPanel/LoadingBar sprite:LoadingBar",
 			"UI/Menu/LoaderPanel/LoadingBar/LoadingBarFill UIFilledSprite",
 			"UI/Menu/LoaderPanel/TipLabel label",

@@ -306,9 +306,29 @@ namespace UnityEngine
 		public Bounds bounds { get { return Physics.boundsOf(transform); } }
 	}
 
+	public enum TextureFormat
+	{
+		RGB24 = 3
+	}
+
+	/// <summary>
+	/// A render target: nothing is drawn into it.
+	/// </summary>
+	public class Cubemap : Texture
+	{
+		public Cubemap(int aSize, TextureFormat aFormat, bool aMipmap)
+		{
+		}
+	}
+
 	public class Camera : Behaviour
 	{
 		public int cullingMask = -1;
+
+		/// <summary>
+		/// The renderer's part: nothing is drawn here.
+		/// </summary>
+		public bool RenderToCubemap(Cubemap aCubemap) { return true; }
 	}
 
 	public class ParticleSystem : Component
