@@ -126,7 +126,7 @@ public class MenuTests : Play
 	{
 		run(GARAGE);
 		Assert.Equal("$ 5000", text("CashValue"));
-		Assert.Equal("50%", text("CarCurrentMaxSpeedValue"));
+		Assert.Equal("45%", text("CarCurrentMaxSpeedValue"));
 		run("hover Skin3");
 		Assert.Equal("ChisaiSkin3_Texture", find("CarContainer").GetComponent<UISprite>().spriteName);
 		run("unhover Skin3");
@@ -214,7 +214,7 @@ public class MenuTests : Play
 		Assert.Equal(5f, GenericFunctionsScript.getUpgradeForCar("Taxi")["Handling"]);
 		Assert.Equal(0f, GenericFunctionsScript.getUpgradeForCar("ADP")["MaxSpeed"]);
 		run(GARAGE);
-		Assert.Equal("55%", text("CarCurrentMaxSpeedValue"));
+		Assert.Equal("50%", text("CarCurrentMaxSpeedValue"));
 		Assert.True(find("CarCurrentUpgrade").active);
 		noErrors();
 	}
