@@ -31,6 +31,49 @@ public abstract class Play
 
 	protected static Globals globals { get { return Globals.getInstance(); } }
 
+	protected static CarScript player { get { return globals.trackScript.trackManager.playerCar; } }
+
+	/// <summary>
+	/// From the menu into a race of that mode on track 1, easy, up to its start.
+	/// </summary>
+	protected void race(int aMode)
+	{
+		start(null);
+		run("wait 3");
+		run(MenuTests.GARAGE);
+		globals.data.raceMode = aMode;
+		run("click RaceButton", "wait 2", "key space", "wait 9");
+	}
+
+	private static void key(string aKey, bool aDown)
+	{
+		if(aDown && !Input.GetKey(aKey))
+			Host.pressKey(aKey);
+		if(!aDown && Input.GetKey(aKey))
+			Host.releaseKey(aKey);
+	}
+
+	/// <summary>
+	/// Drives the player car for aSeconds as a player would: w held, and a or d toward aTarget,
+	/// by default a point two waypoints ahead.
+	/// </summary>
+	protected void drive(float aSeconds, System.Func<Vector3> aTarget = null)
+	{
+		TrackManager tTrack = globals.trackScript.trackManager;
+		for(int i = (int)(aSeconds / Host.FRAME_TIME); i > 0; i--)
+		{
+			Vector3 tTarget = aTarget != null ? aTarget() : tTrack.waypoints[(player.currentWaypoint + 1) % tTrack.numWaypoints + 1].transform.position;
+			float tSide = Vector3.Dot((tTarget - player.transform.position).normalized, player.transform.right);
+			key("w", true);
+			key("a", tSide < -0.05f);
+			key("d", tSide > 0.05f);
+			Host.frame();
+		}
+		foreach(string tKey in new string[] { "w", "a", "d" })
+			key(tKey, false);
+		Host.frame();
+	}
+
 	protected static GameObject find(string aName) { return GameObject.Find(aName); }
 
 	protected static string text(string aName) { return find(aName).GetComponent<UILabel>().text; }

@@ -188,7 +188,7 @@ namespace UnityEngine
 				if(tAngle > 0)
 					tObject.transform.rotation = Quaternion.AngleAxis(tAngle, tBody.angularVelocity) * tObject.transform.rotation;
 			}
-			HashSet<KeyValuePair<Collider, Collider>> tTouching = new HashSet<KeyValuePair<Collider, Collider>>();
+			Dictionary<KeyValuePair<Collider, Collider>, Vector3> tTouching = new Dictionary<KeyValuePair<Collider, Collider>, Vector3>();
 			for(int i = 0; i < tColliders.Count; i++)
 			{
 				for(int j = 0; j < tColliders.Count; j++)
@@ -200,18 +200,19 @@ namespace UnityEngine
 					// Each pair once, led by a moving body.
 					if(i == j || tBodyA == null || (tBodyB != null && j < i))
 						continue;
+					// The speed with which they meet, before it is taken away.
+					Vector3 tRelative = tBodyA.velocity - (tBodyB != null ? tBodyB.velocity : Vector3.zero);
 					if(separate(a, b))
-						tTouching.Add(new KeyValuePair<Collider, Collider>(a, b));
+						tTouching[new KeyValuePair<Collider, Collider>(a, b)] = tRelative;
 				}
 			}
-			foreach(KeyValuePair<Collider, Collider> tPair in tTouching)
+			foreach(KeyValuePair<KeyValuePair<Collider, Collider>, Vector3> tContact in tTouching)
 			{
-				bool tWasTouching = pTouching.Contains(tPair);
-				Vector3 tRelative = tPair.Key.rigidbody.velocity - (tPair.Value.rigidbody != null ? tPair.Value.rigidbody.velocity : Vector3.zero);
-				tell(tPair.Key, tPair.Value, tRelative, tWasTouching);
-				tell(tPair.Value, tPair.Key, tRelative, tWasTouching);
+				bool tWasTouching = pTouching.Contains(tContact.Key);
+				tell(tContact.Key.Key, tContact.Key.Value, tContact.Value, tWasTouching);
+				tell(tContact.Key.Value, tContact.Key.Key, tContact.Value, tWasTouching);
 			}
-			pTouching = tTouching;
+			pTouching = new HashSet<KeyValuePair<Collider, Collider>>(tTouching.Keys);
 		}
 
 		private static void tell(Collider aReceiver, Collider aOther, Vector3 aRelative, bool aWasTouching)
