@@ -17,6 +17,10 @@ public class CarTests : Play
 		Assert.True(player.transform.forward.x > 0.2f);
 		run("hold a 1");
 		Assert.True(player.transform.forward.x < -0.2f);
+		run("key r");
+		Transform tWaypoint = globals.trackScript.trackManager.waypoints[player.currentWaypoint].transform;
+		Assert.True(Vector3.Distance(tWaypoint.position, player.transform.position) < 2);
+		Assert.True(Vector3.Dot(player.transform.forward, tWaypoint.up) > 0.99f);
 		noErrors();
 	}
 
@@ -109,10 +113,10 @@ public class CarTests : Play
 	private CarScript headOn()
 	{
 		CarScript tOther = find("Taxi_AI1").GetComponent<CarScript>();
-		player.transform.position = new Vector3(40, 0.7f, 20);
+		player.transform.position = new Vector3(0, 0.7f, 20);
 		player.transform.rotation = Quaternion.identity;
 		player.rigidbody.velocity = new Vector3(0, 0, 25);
-		tOther.transform.position = new Vector3(40, 0.7f, 28);
+		tOther.transform.position = new Vector3(0, 0.7f, 28);
 		tOther.transform.rotation = Quaternion.Euler(0, 180, 0);
 		tOther.rigidbody.velocity = new Vector3(0, 0, -25);
 		run("wait 0.2");
@@ -205,5 +209,54 @@ public class CarTests : Play
 			tTop = Mathf.Max(tTop, aCar.currentSpeed);
 		}
 		return tTop;
+	}
+
+	[Fact]
+	public void SubChallengesShowTheirProgressAndCompletionOnTheHud()
+	{
+		start(null);
+		run("wait 3", "type xformisthebest");
+		for(int i = (3 - System.DateTime.UtcNow.Hour % 3) % 3; i > 0; i--)
+			run("key q");
+		run("click StartButton", "wait 2", "click HourlyButton", "wait 2", "key space", "wait 10");
+		Assert.Equal(1, globals.data.challenge);
+		Assert.Equal("Make 2 drifts worth $50", find("Drift1").transform.Find("SubChallengeLabel").GetComponent<UILabel>().text);
+		Assert.Equal("0/2", find("Drift1").transform.Find("SubChallengeProgress").GetComponent<UILabel>().text);
+
+		run("hold w 3");
+		Host.pressKey("w");
+		run("hold a 2", "wait 0.5");
+		Assert.Equal("1/2", find("Drift1").transform.Find("SubChallengeProgress").GetComponent<UILabel>().text);
+		Assert.Contains("Subchallenge: Drift1 completed!", run("hold a 2.5", "wait 0.5"));
+		Host.releaseKey("w");
+		Assert.Equal(1f, find("Drift1").transform.Find("SubChallengeCheck").GetComponent<UISprite>().color.a);
+		Assert.Equal(500, globals.data.subChallengeBonus);
+		noErrors();
+	}
+
+	[Fact]
+	public void RaceCheatsLiftRepairFlipAddNitroAndWinOrLose()
+	{
+		start(null);
+		run("wait 3", "type xformisthebest");
+		run(MenuTests.GARAGE);
+		run("click RaceButton", "wait 2", "key space", "wait 10");
+		run("key 3");
+		Assert.Equal(1, player.nitroCharges);
+		Assert.True(find("Nitro1").active);
+		Assert.Contains("Invincibility", run("key 1"));
+		Assert.Contains("Car repaired", run("key 2"));
+		run("hold e 0.5");
+		Assert.True(player.transform.position.y > 2);
+		run("hold q 1");
+		Assert.True(player.transform.up.y < 0.5f);
+		run("wait 3", "key z", "wait 1");
+		Assert.True(player.transform.up.y > 0.99f);
+
+		run("key j", "wait 0.1");
+		Assert.True(find("Finished").active);
+		run("wait 6", "click RetryButton", "wait 12", "key k", "wait 0.1");
+		Assert.True(find("GameOver").active);
+		noErrors();
 	}
 }

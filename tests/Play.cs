@@ -42,7 +42,7 @@ public abstract class Play
 		run("wait 3");
 		run(MenuTests.GARAGE);
 		globals.data.raceMode = aMode;
-		run("click RaceButton", "wait 2", "key space", "wait 9");
+		run("click RaceButton", "wait 2", "key space", "wait 10");
 	}
 
 	private static void key(string aKey, bool aDown)
