@@ -20,7 +20,7 @@ public static class Scenes
 		};
 		tLines.AddRange(menu());
 		tLines.AddRange(race());
-		tLines.Add("UI/Fade sprite:Fade color=0,0,0,1 TweenColor enabled=false");
+		tLines.Add("UI/Fade sprite:Fade color=0,0,0,0 TweenColor enabled=false");
 		tLines.Add("UI/StarPrefab prefab sprite:Star ParticleSystem duration=1.5");
 		tLines.Add("UI/MedalPrefab prefab label TweenScale Destroy from=0,0,0 duration=3 eventReceiver=MedalPrefab callWhenFinished=DestroyMe");
 		return tLines;
@@ -49,7 +49,7 @@ public static class Scenes
 		{
 			"UI/Menu MenuScript AudioSource GlobalAudio globalsText=Globals sharedText=Shared menuAudio=Menu",
 			"UI/Menu/Camera Camera off",
-			"UI/Menu/PreloaderPanel sprite:Preloader",
+			"UI/Menu/PreloaderPanel sprite:Preloader off",
 			"UI/Menu/MenuPanel MenuPanelScript off",
 			"UI/Menu/MenuPanel/MenuBackground sprite:MenuBackground",
 			"UI/Menu/MenuPanel/MenuButtons",
