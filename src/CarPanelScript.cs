@@ -621,7 +621,6 @@ public class CarPanelScript : MonoBehaviour {
 		string carNameString = wishSkinString.Substring(0, wishSkinString.IndexOf("Skin"));
 		// Only the last character is read, so skin numbers must be single digits.
 		int skinNumber = int.Parse(wishSkinString.Substring(wishSkinString.Length-1));
-		skinNumberString = skinNumber.ToString();
 		// The skin price depends only on the skin number, not on the car, e.g. "CarSkin3Cost".
 		int skinCost = menuScript.pGlobals.sharedText["Misc"].d["CarSkin"+skinNumber+"Cost"].i;
 		Debug.Log("Price of this skin is " + skinCost);
@@ -635,10 +634,11 @@ public class CarPanelScript : MonoBehaviour {
 			//Add skin as unlocked in the described car			
 			menuScript.pGlobals.globalsText[carNameString + "Skins"].l.Insert(0, new DicEntry(skinNumber)); 
 			menuScript.pGlobals.medalManager.updateMedal(MedalsManager.Medal.ALL_SKINS, wishSkinString);
-			UserData.save();
 			
 			//Current playerselected skin is the new bought one
+			skinNumberString = skinNumber.ToString();
 			menuScript.pGlobals.globalsText["CarSkin"].i = skinNumber;
+			UserData.save();
 			carContainer.spriteName = selectedCar + "Skin" + skinNumber.ToString() + "_Texture";
 			
 			Debug.Log("Congratulations with the purchase of  carskin " + skinNumber + " of car " + carNameString);

@@ -93,7 +93,7 @@ public class CarScript : MonoBehaviour
 		}
 		if(playGroundSound)
 		{
-			pAudio.playSound(Resources.Load("Audio/Engine_SFX") as AudioClip, true, pMisc["EngineVolume"].f);
+			pAudio.playSound(Resources.Load("Audio/Engine_SFX") as AudioClip, true, 1f);
 		}
 		placeAtStart();
 	}
@@ -243,11 +243,6 @@ public class CarScript : MonoBehaviour
 	void FixedUpdate()
 	{
 		float tDelta = Time.deltaTime;
-		// Nothing moves while the game is paused.
-		if(tDelta <= 0)
-		{
-			return;
-		}
 		RaycastHit tHit;
 		pGrounded = Physics.Raycast(transform.position, Vector3.down, out tHit, transform.lossyScale.y * 0.5f + pMisc["AirHeight"].f);
 		CollisionBelowSpeedXTime = (pTouchingObstacle && Mathf.Abs(currentSpeed) < pMisc["StuckSpeed"].f) ? CollisionBelowSpeedXTime + tDelta : 0;
@@ -354,7 +349,7 @@ public class CarScript : MonoBehaviour
 		transform.rotation = Quaternion.AngleAxis(tYaw, Vector3.up) * transform.rotation;
 		tSide *= Mathf.Max(0, 1 - pMisc["CarGrip"].f * aDelta);
 		rigidbody.velocity = tForward * tSpeed + tRight * tSide + Vector3.up * tVelocity.y;
-		rigidbody.angularVelocity = Vector3.zero;
+		rigidbody.angularVelocity = transform.forward * Vector3.Dot(rigidbody.angularVelocity, transform.forward);
 	}
 
 	//! 1 without a rubber band; above 1 behind the other car, below 1 ahead of it.

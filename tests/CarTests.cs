@@ -246,12 +246,12 @@ public class CarTests : Play
 		Assert.True(find("Nitro1").active);
 		Assert.Contains("Invincibility", run("key 1"));
 		Assert.Contains("Car repaired", run("key 2"));
-		run("hold e 0.5");
-		Assert.True(player.transform.position.y > 2);
-		run("hold q 1");
+		run("hold q 1.5");
 		Assert.True(player.transform.up.y < 0.5f);
 		run("wait 3", "key z", "wait 1");
 		Assert.True(player.transform.up.y > 0.99f);
+		run("hold e 0.5");
+		Assert.True(player.transform.position.y > 2);
 
 		run("key j", "wait 0.1");
 		Assert.True(find("Finished").active);

@@ -139,6 +139,9 @@ public class MenuTests : Play
 		run("click Skin2");
 		Assert.Equal(0, globals.globalsText["Money"].i);
 		Assert.Equal(2, globals.globalsText["ADPSkins"].l[0].i);
+		Assert.Equal(2, PlayerPrefs.GetInt("CarSkin"));
+		run("click Skin3", "unhover Skin3");
+		Assert.Equal("ADPSkin2_Texture", find("CarContainer").GetComponent<UISprite>().spriteName);
 		run("click Skin1");
 		Assert.Equal(1, globals.globalsText["CarSkin"].i);
 		Assert.Equal(1, globals.globalsText["ADPSkins"].l[0].i);

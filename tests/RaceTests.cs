@@ -33,6 +33,7 @@ public class RaceTests : Play
 		run("wait 3");
 		run(MenuTests.GARAGE);
 		run("click RaceButton", "wait 2");
+		Assert.Equal(1f, player.GetComponent<GlobalAudio>().getSound("Engine_SFX").volume);
 		Vector3 tFrom = camera;
 		run("wait 2");
 		Assert.True(Vector3.Distance(tFrom, camera) > 5);
@@ -119,6 +120,7 @@ public class RaceTests : Play
 		Assert.True(find("Pause").active);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(0.2f, globals.data.interfaceAudio.getSound("Race_Music").volume);
+		Assert.DoesNotContain("Hit", run("wait 1"));
 		run("key escape");
 		Assert.Null(find("Pause"));
 		Assert.Equal(1f, Time.timeScale);

@@ -1,6 +1,6 @@
 // Stand-in for the game engine's player loop (UnityEngine): the host registers scenes by name,
 // loads the first, feeds key and text input, and runs frames at a fixed 1/30 s. Each frame runs
-// Start, FixedUpdate, the physics step, Update, the coroutines, LateUpdate, the downloads, the
+// Start, FixedUpdate and the physics step (while time runs), Update, the coroutines, LateUpdate, the downloads, the
 // due Destroy calls and a requested level load, in that order.
 using System;
 using System.Collections;
@@ -112,8 +112,11 @@ namespace UnityEngine
 		{
 			Time.advance(FRAME_TIME);
 			startPending();
-			callAll("FixedUpdate");
-			Physics.step(Time.deltaTime);
+			if(Time.deltaTime > 0)
+			{
+				callAll("FixedUpdate");
+				Physics.step(Time.deltaTime);
+			}
 			callAll("Update");
 			stepCoroutines();
 			callAll("LateUpdate");

@@ -167,8 +167,6 @@ namespace UnityEngine
 
 		internal static void step(float aDeltaTime)
 		{
-			if(aDeltaTime <= 0)
-				return;
 			List<Collider> tColliders = colliders();
 			foreach(GameObject tObject in Host.sceneObjects())
 			{
