@@ -66,10 +66,6 @@ public class BundleLoader
 	/// </summary>
 	public float getProgress()
 	{
-		if(pDownloads.Count == 0)
-		{
-			return 1;
-		}
 		float tProgress = 0;
 		foreach(WWW tDownload in pDownloads.Values)
 		{

@@ -34,9 +34,4 @@ public class CarCubeMap : MonoBehaviour
 		pCamera.transform.position = transform.position;
 		pCamera.RenderToCubemap(pCubemap);
 	}
-	
-	void OnDestroy()
-	{
-		Destroy(pCamera.gameObject);
-	}
 }

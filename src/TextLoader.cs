@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Reads the game's tables into DicEntry trees. A table is written in JSON syntax: objects give
 /// DICT, arrays give LIST, true and false give BOOL, whole numbers give INT, numbers with a
-/// decimal point or an exponent give FLOAT and quoted text gives STRING.
+/// decimal point give FLOAT and quoted text gives STRING.
 /// </summary>
 public class TextLoader
 {
@@ -31,10 +31,6 @@ public class TextLoader
 		if(tLoader.pPosition < aText.Length)
 		{
 			tLoader.fail("Unexpected text after the table");
-		}
-		if(tTable.type != DicEntry.EntryType.DICT)
-		{
-			throw new UnityException("A table must be a dictionary at its top");
 		}
 		foreach(KeyValuePair<string, DicEntry> tEntry in tTable.d)
 		{
@@ -179,27 +175,7 @@ public class TextLoader
 			}
 			if(tChar == '\\' && pPosition < pText.Length)
 			{
-				char tEscaped = pText[pPosition++];
-				switch(tEscaped)
-				{
-					case 'n':
-						tChar = '\n';
-						break;
-					case 't':
-						tChar = '\t';
-						break;
-					case 'u':
-						if(pPosition + 4 > pText.Length)
-						{
-							fail("Unfinished escape");
-						}
-						tChar = (char)int.Parse(pText.Substring(pPosition, 4), NumberStyles.HexNumber);
-						pPosition += 4;
-						break;
-					default:
-						tChar = tEscaped;
-						break;
-				}
+				tChar = pText[pPosition++];
 			}
 			tText.Append(tChar);
 		}
@@ -216,9 +192,9 @@ public class TextLoader
 		int tStart = pPosition;
 		bool tFloat = false;
 		pPosition++;
-		while(pPosition < pText.Length && ("0123456789.eE+-".IndexOf(pText[pPosition]) >= 0))
+		while(pPosition < pText.Length && ("0123456789.".IndexOf(pText[pPosition]) >= 0))
 		{
-			tFloat = tFloat || "0123456789-".IndexOf(pText[pPosition]) < 0;
+			tFloat = tFloat || pText[pPosition] == '.';
 			pPosition++;
 		}
 		string tNumber = pText.Substring(tStart, pPosition - tStart);

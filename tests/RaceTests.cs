@@ -84,7 +84,8 @@ public class RaceTests : Play
 	public void ATimeTrialRunOutEndsInGameOverAfterTheWarnings()
 	{
 		race(2);
-		Assert.Null(find("Lap") == null ? null : find("Position"));
+		Assert.True(find("Lap").active);
+		Assert.Null(find("Position"));
 		Assert.True(find("Timer").active);
 		run("wait 52");
 		Assert.Equal(Color.red, find("TimerCurrent").GetComponent<UILabel>().color);

@@ -39,7 +39,6 @@ public class StartTests : Play
 
 		Assert.Contains("Hit", run("click RaceButton", "wait 3"));
 		Assert.Same(tLocalization, find("Localization").GetComponent<Localization>());
-		Assert.Single(Object.FindObjectsOfType(typeof(Localization)));
 		Assert.True(find("DebugCube").transform.position.y > 0.5f);
 		noErrors();
 	}

@@ -189,10 +189,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		/// <summary>
 		/// A new object is a root of the scene, or part of an asset while Host.buildAsset runs.
 		/// </summary>
@@ -403,11 +399,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float pSeconds;
 
@@ -417,7 +409,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour pOwner;
 		internal IEnumerator pRoutine;

@@ -11,13 +11,7 @@ namespace UnityEngine
 	{
 		None = 0,
 		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
 		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
 		FreezeAll = 126
 	}
 
@@ -46,7 +40,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public RigidbodyConstraints constraints;
-		public bool useGravity = true;
 		internal Vector3 pForce;
 		internal Vector3 pTorque;
 
@@ -173,8 +166,7 @@ namespace UnityEngine
 				Rigidbody tBody = tObject.rigidbody;
 				if(!tObject.active || tBody == null)
 					continue;
-				if(tBody.useGravity)
-					tBody.velocity += gravity * aDeltaTime;
+				tBody.velocity += gravity * aDeltaTime;
 				tBody.velocity += tBody.pForce * (aDeltaTime / tBody.mass);
 				tBody.angularVelocity += tBody.pTorque * (aDeltaTime / tBody.mass);
 				tBody.pForce = Vector3.zero;

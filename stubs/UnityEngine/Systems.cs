@@ -104,9 +104,7 @@ namespace UnityEngine
 
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
+		Linear = 1
 	}
 
 	public static class RenderSettings
@@ -230,9 +228,7 @@ namespace UnityEngine
 		public static void SetInt(string aKey, int aValue) { set(aKey, aValue); }
 		public static void SetFloat(string aKey, float aValue) { set(aKey, aValue); }
 		public static void SetString(string aKey, string aValue) { set(aKey, aValue); }
-		public static int GetInt(string aKey, int aDefault) { return get(aKey, aDefault); }
 		public static int GetInt(string aKey) { return get(aKey, 0); }
-		public static float GetFloat(string aKey, float aDefault) { return get(aKey, aDefault); }
 		public static float GetFloat(string aKey) { return get(aKey, 0f); }
 		public static string GetString(string aKey, string aDefault) { return get(aKey, aDefault); }
 		public static string GetString(string aKey) { return get(aKey, string.Empty); }
@@ -270,9 +266,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
-		internal bool pPlaying;
 
-		public void Play() { pPlaying = true; }
+		public void Play() { }
 	}
 
 	public class Texture : Object
@@ -334,9 +329,8 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float duration = 1;
-		internal bool pPlaying;
 
-		public void Play() { pPlaying = true; }
+		public void Play() { }
 	}
 
 	public class AssetBundle : Object
@@ -392,7 +386,6 @@ namespace UnityEngine
 			Host.pDownloads.Add(this);
 		}
 
-		public string url { get { return pUrl; } }
 		public float progress { get { return (float)pFrames / DOWNLOAD_FRAMES; } }
 		public bool isDone { get { return pFrames >= DOWNLOAD_FRAMES; } }
 		public string error { get { return pError; } }
