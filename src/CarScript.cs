@@ -290,6 +290,10 @@ public class CarScript : MonoBehaviour
 			{
 				drive(tDelta);
 			}
+			else if(pGrounded)
+			{
+				rigidbody.angularVelocity = Vector3.zero;
+			}
 		}
 		pRespawnBefore = pRespawn;
 		pNitroBefore = pNitro;

@@ -248,7 +248,12 @@ public class CarTests : Play
 		Assert.Contains("Car repaired", run("key 2"));
 		run("hold q 1.5");
 		Assert.True(player.transform.up.y < 0.5f);
-		run("wait 3", "key z", "wait 1");
+		for(int i = 0; i < 6; i++)
+		{
+			run("wait 0.5");
+			Assert.True(player.transform.up.y < 0.5f);
+		}
+		run("key z", "wait 1");
 		Assert.True(player.transform.up.y > 0.99f);
 		run("hold e 0.5");
 		Assert.True(player.transform.position.y > 2);
