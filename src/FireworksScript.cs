@@ -24,7 +24,7 @@ public class FireworksScript : MonoBehaviour {
 	{				
 		if(pTriggeredFireworksTime > 0)
 		{
-			pTriggeredFireworksTime -= Time.deltaTime*Time.timeScale;
+			pTriggeredFireworksTime -= Time.deltaTime;
 		}
 		else
 		{			

@@ -20,11 +20,10 @@ public class InputManager {
 		bool respawn =  Input.GetKey("r");
 		bool flip =  Input.GetKey("z");
 		
-		// The null check covers only the driving input.
 		if(pGlobals.trackScript.trackManager.playerCar != null)
 			pGlobals.trackScript.trackManager.playerCar.updateKeys(up, down, left, right, nitro,respawn,flip);
 		
-		if(pGlobals.cheats)
+		if(pGlobals.cheats && pGlobals.trackScript.trackManager.playerCar != null)
 		{
 			if(Input.GetKey("e")) 
 			{

@@ -237,8 +237,7 @@ public class InterfaceScript : MonoBehaviour
 
 		int pLap = 0;
 
-		// This check guards only playerCar, not trackManager, unlike the speed block below.
-		if(pGlobals.trackScript.trackManager.playerCar != null)
+		if(pGlobals.trackScript.trackManager != null && pGlobals.trackScript.trackManager.playerCar != null)
 		{
 			pLap = pGlobals.trackScript.trackManager.playerCar.lapsMax;
 		}
@@ -268,9 +267,7 @@ public class InterfaceScript : MonoBehaviour
 		spedometer.transform.Find("SpedometerBarFill").GetComponent<UIFilledSprite>().fillAmount = speed;
 		int speedValue = (int)(speedActual*pGlobals.sharedText["Misc"].d["InterfaceSpeedMultiplier"].f);
 		
-		// Unlike the checks above, this dereferences trackManager.playerCar without a null test,
-		// so it assumes a player car exists whenever Update runs.
-		if(pGlobals.trackScript.trackManager.playerCar.nitroActive() && speedActual > speedMax)
+		if(pGlobals.trackScript.trackManager != null && pGlobals.trackScript.trackManager.playerCar != null && pGlobals.trackScript.trackManager.playerCar.nitroActive() && speedActual > speedMax)
 		{
 			float t = pGlobals.trackScript.trackManager.playerCar.pNitroTimeLeft;
 			

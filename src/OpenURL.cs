@@ -17,7 +17,10 @@ public class OpenURL : MonoBehaviour
 	void OnClick()
 	{	
 		// Read again on click, so text changed after Start is used.
-		myURL = label.text;
+		if(label != null)
+		{
+			myURL = label.text;
+		}
 		// Same tab. The escaping keeps quotes and line breaks in the label from ending the
 		// JavaScript string.
 		Application.ExternalEval("window.open('"+ EscapeJs(myURL) + "','_self')"); 

@@ -16,7 +16,10 @@ public class OpenURLNew : MonoBehaviour
 	
 	void OnClick()
 	{	
-		myURL = label.text;
+		if(label != null)
+		{
+			myURL = label.text;
+		}
 		// _blank opens a new window or tab, unlike OpenURL which stays in the same one.
 		Application.ExternalEval("window.open('"+ EscapeJs(myURL) + "','_blank')"); 
 		Debug.Log("Opening URL in new indow: "+myURL);

@@ -65,7 +65,7 @@ public class TrackManager
 		waypointHalfLength = new float[1000];
 		angleWayPoints = new float[1000];
 		pAllCars = new List<CarScript>();
-		startPositions = new Transform[16];
+		startPositions = new Transform[17];
 		pPickUps = new List<GameObject>();
 		pDestructibles = new List<GameObject>();
 		pObjects = new List<GameObject>();
@@ -181,8 +181,7 @@ public class TrackManager
 			}
 			else if(cGameObject.name.IndexOf("StartPos") >= 0)
 			{
-				// The same eight-character skip as for waypoints. The array holds 16 entries, so
-				// an accepted index of 16 would throw IndexOutOfRange.
+				// The same eight-character skip as for waypoints.
 				waypointIndex = int.Parse(cGameObject.name.Substring(8));
 				if (waypointIndex >=0 && waypointIndex <= 16)
 				{
@@ -657,12 +656,12 @@ public class TrackManager
 				}
 				
 				Transform transform 					= tCarScript.getTransform();
-				// Steers toward the waypoint two ahead of the current one, wrapping to waypoint 1
-				// past the end.
+				// Steers toward the waypoint two ahead of the current one, wrapping past the end
+				// back to the start.
 				int teCurrentWayPointIndexPlus1 		= tCarScript.currentWaypoint + 2;
 				if(teCurrentWayPointIndexPlus1 > numWaypoints)
 				{
-					teCurrentWayPointIndexPlus1 = 1;
+					teCurrentWayPointIndexPlus1 -= numWaypoints;
 				}
 				Transform teCurrentWayPointTransformPlus1 = waypoints[teCurrentWayPointIndexPlus1].transform;
 

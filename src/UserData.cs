@@ -145,9 +145,9 @@ public class UserData
 	
 	private static void saveList(string tPropName, List<DicEntry> tList)
 	{
-		// The element type is taken from the first item, so the list must be non-empty and
-		// uniform; an empty list throws here.
-		switch(tList[0].type)
+		// The element type is taken from the first item, so the list must be uniform; an empty
+		// list is saved as an empty array.
+		switch(tList.Count > 0 ? tList[0].type : DicEntry.EntryType.STRING)
 		{
 			case DicEntry.EntryType.BOOL:
 				saveBoolList(tPropName, tList);
@@ -216,8 +216,8 @@ public class UserData
 	
 	private static void loadList(string tPropName, List<DicEntry> tList)
 	{
-		// Same non-empty rule as saving, and the in-memory list's first element decides how the
-		// stored array is read.
+		// The in-memory list must be non-empty: its first element decides how the stored array
+		// is read.
 		switch(tList[0].type)
 		{
 			case DicEntry.EntryType.BOOL:

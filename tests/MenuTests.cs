@@ -274,6 +274,17 @@ public class MenuTests : Play
 	public void LinkButtonsHandTheBrowserCallToTheHost()
 	{
 		Assert.Contains("ExternalEval: window.open('https://example.com/more-games','_blank')", run("click MoreGames"));
+
+		// A link with its address set on the button and no label.
+		GameObject tLink = new GameObject("SameTabLink");
+		tLink.AddComponent<BoxCollider>();
+		tLink.AddComponent<OpenURL>().myURL = "https://example.com/same";
+		GameObject tLinkNew = new GameObject("NewTabLink");
+		tLinkNew.AddComponent<BoxCollider>();
+		tLinkNew.AddComponent<OpenURLNew>().myURL = "https://example.com/new";
+		run("wait 0.1");
+		Assert.Contains("ExternalEval: window.open('https://example.com/same','_self')", run("click SameTabLink"));
+		Assert.Contains("ExternalEval: window.open('https://example.com/new','_blank')", run("click NewTabLink"));
 		noErrors();
 	}
 }
