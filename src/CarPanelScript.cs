@@ -283,8 +283,7 @@ public class CarPanelScript : MonoBehaviour {
 		skinHeader.SetActiveRecursively(true);
 		skinSelector.SetActiveRecursively(true);
 		carContainer.color = new Color(1f, 1f, 1f, 1f);
-		string tString = selectedCar;		
-		ViewCar(tString);
+		ViewCar(selectedCar);
 	}
 	
 	/// <summary>

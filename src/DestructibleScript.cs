@@ -88,7 +88,7 @@ public class DestructibleScript : MonoBehaviour {
 			
 			child.parent = null;
 			Rigidbody rb = child.gameObject.AddComponent<Rigidbody>();
-			rb.velocity = new Vector3(aVelocity.x,aVelocity.y,aVelocity.z);
+			rb.velocity = aVelocity;
 			rb.angularVelocity = Random.onUnitSphere*5;
 			BoxCollider bc = child.gameObject.AddComponent<BoxCollider>();
 			bc.material = pm;

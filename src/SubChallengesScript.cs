@@ -29,7 +29,7 @@ public class SubChallengesScript : MonoBehaviour {
 	{
 		int _ctr = 0;
 		foreach(string s in pGlobals.data.subChallenges) {
-			GameObject newChallenge = (GameObject)Instantiate(subChallengePrefab) as GameObject;
+			GameObject newChallenge = Instantiate(subChallengePrefab) as GameObject;
 			newChallenge.name = s;
 			GameObject childLabel;
 			

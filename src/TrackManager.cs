@@ -74,7 +74,7 @@ public class TrackManager
 
 		int waypointIndex = -1;
 		CarScript cTmpCarScript = null;
-		UnityEngine.Object[] cObjects = GameObject.FindSceneObjectsOfType(typeof(GameObject)) as UnityEngine.GameObject[];
+		UnityEngine.Object[] cObjects = GameObject.FindSceneObjectsOfType(typeof(GameObject));
 		
 		int numAiCars = 0;
 		List<GameObject> tRoadGameObjects = new List<GameObject>();

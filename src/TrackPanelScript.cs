@@ -139,10 +139,10 @@ public class TrackPanelScript : MonoBehaviour {
 		yield return new WaitForSeconds(0.01f);
 		
 		// A TweenColor still running would overwrite the white set below, so it is removed first.
-		if(((Transform)hourlyButton.transform.Find("HourlyButtonBackground")).gameObject.GetComponent<TweenColor>())
-			Destroy(((Transform)hourlyButton.transform.Find("HourlyButtonBackground")).gameObject.GetComponent<TweenColor>());
+		if(hourlyButton.transform.Find("HourlyButtonBackground").gameObject.GetComponent<TweenColor>())
+			Destroy(hourlyButton.transform.Find("HourlyButtonBackground").gameObject.GetComponent<TweenColor>());
 		
-		UISprite hourlyButtonSprite = ((Transform)hourlyButton.transform.Find("HourlyButtonBackground")).gameObject.GetComponent<UISprite>();
+		UISprite hourlyButtonSprite = hourlyButton.transform.Find("HourlyButtonBackground").gameObject.GetComponent<UISprite>();
 		hourlyButtonSprite.color = Color.white;
 		
 		yield return new WaitForSeconds(0.2f);
@@ -163,7 +163,7 @@ public class TrackPanelScript : MonoBehaviour {
 		// add progress track widget to the track buttons
 		for(int i = 1; i < 7; i++) {
 			
-			GameObject newProgressTrack = (GameObject)Instantiate(trackProgressPrefab) as GameObject;
+			GameObject newProgressTrack = Instantiate(trackProgressPrefab) as GameObject;
 			Transform newProgressTransform = newProgressTrack.GetComponent<Transform>();
 			
 			GameObject _button = GameObject.Find("Track"+i.ToString()+"Button");

@@ -68,8 +68,6 @@ public class TrackScript : MonoBehaviour
 	
 	private Dictionary<string, DicEntry> pTrackSettings;
 	
-	private static Dictionary<string, int> bg;
-
 	private void Awake()
 	{
 		//Get access to the globals script

@@ -103,10 +103,7 @@ namespace UnityEngine
 						tFound.Add(tComponent);
 				}
 			}
-			Array tArray = Array.CreateInstance(aType, tFound.Count);
-			for(int i = 0; i < tFound.Count; i++)
-				tArray.SetValue(tFound[i], i);
-			return (Object[])tArray;
+			return tFound.ToArray();
 		}
 
 		private static GameObject instantiate(Object aOriginal, bool aPlace, Vector3 aPosition, Quaternion aRotation)
