@@ -290,9 +290,9 @@ public class CarPanelScript : MonoBehaviour {
 	/// Shows a car without selecting it: its name, its active skin sprite, and each stat as base
 	/// plus upgrade.
 	/// </summary>
-	public void ViewCar(string go){
+	public void ViewCar(string carName){
 	
-		viewCar = go;
+		viewCar = carName;
 	
 		upgradeFound = false;
 		Color color1 = new Color(240f / 255f, 245f / 255f, 250f / 255f, 255f / 255f);
@@ -308,7 +308,7 @@ public class CarPanelScript : MonoBehaviour {
 		GameObject tWidget1;
 		GameObject tWidget2;
 		// Must hold a value for MaxSpeed, Handling and Weight, or the lookups below throw.
-		Dictionary<String, float> costToUpgrade = GenericFunctionsScript.getUpgradeForCar(viewCar);
+		Dictionary<String, float> upgrades = GenericFunctionsScript.getUpgradeForCar(viewCar);
 		foreach(String item in upgradeList)
 		{
 			tWidgetName = "CarCurrent" + item + "Value";
@@ -316,12 +316,12 @@ public class CarPanelScript : MonoBehaviour {
 			tWidget2 = GameObject.Find(tWidgetName + "Stroke");
 			float value = menuScript.pGlobals.sharedText["CarSetting"].d[viewCar].d[item].f;
 			// A base of 60 with an upgrade of 10 shows "70%".
-			value += costToUpgrade[item];
+			value += upgrades[item];
 			tWidget1.GetComponent<UILabel>().text = value.ToString() + "%";
 			tWidget2.GetComponent<UILabel>().text = value.ToString() + "%";
 			// Upgraded stats turn yellow with a red stroke, and the others go back to the default
 			// colors. An upgrade of exactly 0.0001 matches neither test and keeps its old colors.
-			if(costToUpgrade[item] > 0.0001f)
+			if(upgrades[item] > 0.0001f)
 			{
 					tWidget1.GetComponent<UILabel>().color = Color.yellow;
 					tWidget2.GetComponent<UILabel>().color = Color.red;
@@ -329,7 +329,7 @@ public class CarPanelScript : MonoBehaviour {
 					GameObject.Find("CarCurrent" + item + "Stroke").GetComponent<UILabel>().color = Color.red;
 					upgradeFound = true;
 			}
-			if(costToUpgrade[item] < 0.0001f)
+			if(upgrades[item] < 0.0001f)
 			{
 					tWidget1.GetComponent<UILabel>().color = color1;
 					tWidget2.GetComponent<UILabel>().color = color2;
@@ -466,18 +466,18 @@ public class CarPanelScript : MonoBehaviour {
 		string tWidgetName;
 		GameObject tWidget1;
 		GameObject tWidget2;
-		Dictionary<String, float> costToUpgrade = GenericFunctionsScript.getUpgradeForCar(selectedCar);
+		Dictionary<String, float> upgrades = GenericFunctionsScript.getUpgradeForCar(selectedCar);
 		foreach(String item in upgradeList)
 		{
 			tWidgetName = "CarCurrent" + item + "Value";
 			tWidget1 = GameObject.Find(tWidgetName);
 			tWidget2 = GameObject.Find(tWidgetName + "Stroke");
 			float value = menuScript.pGlobals.sharedText["CarSetting"].d[selectedCar].d[item].f;
-			value += costToUpgrade[item];
+			value += upgrades[item];
 			tWidget1.GetComponent<UILabel>().text = value.ToString() + "%";
 			tWidget2.GetComponent<UILabel>().text = value.ToString() + "%";
 			
-			if(costToUpgrade[item] > 0.0001f)
+			if(upgrades[item] > 0.0001f)
 			{
 					tWidget1.GetComponent<UILabel>().color = Color.yellow;
 					tWidget2.GetComponent<UILabel>().color = Color.red;
@@ -485,7 +485,7 @@ public class CarPanelScript : MonoBehaviour {
 					GameObject.Find("CarCurrent" + item + "Stroke").GetComponent<UILabel>().color = Color.red;
 					upgradeFound = true;
 			}
-			if(costToUpgrade[item] < 0.0001f)
+			if(upgrades[item] < 0.0001f)
 			{
 					tWidget1.GetComponent<UILabel>().color = color1;
 					tWidget2.GetComponent<UILabel>().color = color2;

@@ -61,10 +61,10 @@ public class GameModePanelScript : MonoBehaviour {
 		}
 		
 		// destroy all dynamic buttons
-		GameObject[] destrolos = GameObject.FindGameObjectsWithTag("PanelDynamic");
+		GameObject[] dynamicObjects = GameObject.FindGameObjectsWithTag("PanelDynamic");
 	
-		foreach (GameObject destrol in destrolos) {
-			Destroy(destrol);
+		foreach (GameObject dynamicObject in dynamicObjects) {
+			Destroy(dynamicObject);
 		}
 		
 		StartCoroutine(GameModeButtonsSequence());

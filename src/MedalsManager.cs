@@ -181,7 +181,7 @@ public class MedalsManager
   public void cheatNearlyGetAllMedals()
   {
     //everything depending on unlockedSkins/Tracks
-    UnlockAllSkinsExceptTrack6();
+    UnlockAllTracksExceptTrack6();
     UnlockAllCarsExceptMonsterTruck();
     UnlockAllSkinsExceptPaniniSkin4();
 
@@ -349,10 +349,9 @@ public class MedalsManager
   #region skins
 
   /// <summary>
-  /// Despite its name, this sets the unlocked tracks to Track1 to Track5 and replaces any existing
-  /// list.
+  /// Sets the unlocked tracks to Track1 to Track5 and replaces any existing list.
   /// </summary>
-  private void UnlockAllSkinsExceptTrack6()
+  private void UnlockAllTracksExceptTrack6()
   {
     DicEntry[] track = { new DicEntry("Track1"), new DicEntry("Track2"), 
       new DicEntry("Track3"), new DicEntry("Track4"), new DicEntry("Track5") };

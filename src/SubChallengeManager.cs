@@ -63,9 +63,9 @@ public class SubChallengeManager
 
 		// Collect all possible pick-ups and place 0 in the dict.
 		pNumPickUps = new Dictionary<string, int>();
-		foreach(KeyValuePair<string, DicEntry> pUpData in pGlobals.sharedText["PickUps"].d)
+		foreach(KeyValuePair<string, DicEntry> pickUpData in pGlobals.sharedText["PickUps"].d)
 		{
-			pNumPickUps.Add(pUpData.Key, 0);
+			pNumPickUps.Add(pickUpData.Key, 0);
 		}
 		// Collect all possible destructibles.
 		pNumDestructibles = new Dictionary<string, int>();

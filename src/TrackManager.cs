@@ -901,15 +901,15 @@ public class TrackManager
 							pGlobals.data.destructionBonus += pGlobals.sharedText["PickUps"].d["BigFireworkTrigger"].d["Money"].i;
 							// 19 and 16 skip "BigFireworkTrigger_" and "FireworkTrigger_" to get
 							// the show name.
-							string tSubCarShowName = cPickUpName.Substring(19);
+							string tShowName = cPickUpName.Substring(19);
 							// Find and spawn the correct firework.
-							GameObject.Find(cPickUpName.Replace("Trigger", string.Empty) + "1_1").AddComponent<FireworksScript>().init(tSubCarShowName,true);
+							GameObject.Find(cPickUpName.Replace("Trigger", string.Empty) + "1_1").AddComponent<FireworksScript>().init(tShowName,true);
 							cPickUpName = "BigFirework";
 						} else {
 							pGlobals.data.destructionBonus += pGlobals.sharedText["PickUps"].d["FireworkTrigger"].d["Money"].i;
-							string tSubCarShowName = cPickUpName.Substring(16);
+							string tShowName = cPickUpName.Substring(16);
 							// Find and spawn the correct firework.
-							GameObject.Find(cPickUpName.Replace("Trigger", string.Empty) + "1_1").AddComponent<FireworksScript>().init(tSubCarShowName,false);
+							GameObject.Find(cPickUpName.Replace("Trigger", string.Empty) + "1_1").AddComponent<FireworksScript>().init(tShowName,false);
 							cPickUpName = "Firework";
 						}
 					} else {

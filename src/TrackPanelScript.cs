@@ -83,8 +83,8 @@ public class TrackPanelScript : MonoBehaviour {
 		
 		// Destroy takes effect at the end of the frame, so these objects still exist for the rest
 		// of this call.
-		GameObject[] childrenEndless = GameObject.FindGameObjectsWithTag("PanelDynamic");
-		foreach(GameObject child in childrenEndless) {
+		GameObject[] dynamicObjects = GameObject.FindGameObjectsWithTag("PanelDynamic");
+		foreach(GameObject child in dynamicObjects) {
 			Destroy (child);
 		}
 		
