@@ -189,13 +189,13 @@ public class MedalsManager
     UnlockAllHiddenPackagesExceptT5P1();
 
     //MedalProgression items
-    pGlobals.globalsText["MedalProgression"].l[5].i =
+    pGlobals.globalsText["MedalProgression"].l[(int)MedalsManager.Medal.OBTAIN_MONEY].i =
       pGlobals.sharedText["Medals"].d["ObtainMoney"].i - 1;
     pGlobals.globalsText["Money"].i =
       pGlobals.sharedText["Medals"].d["ObtainMoney"].i - 1;
-    pGlobals.globalsText["MedalProgression"].l[6].i =
+    pGlobals.globalsText["MedalProgression"].l[(int)MedalsManager.Medal.FIREWORKS].i =
       pGlobals.sharedText["Medals"].d["Fireworks"].i - 1;
-    pGlobals.globalsText["MedalProgression"].l[7].i =
+    pGlobals.globalsText["MedalProgression"].l[(int)MedalsManager.Medal.OPPONENTS].i =
       pGlobals.sharedText["Medals"].d["Opponents"].i - 1;
   }
 

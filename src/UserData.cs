@@ -11,7 +11,7 @@ public class UserData
 	 * Saves the user data based to PlayerPrefs, a native saving system for UNITY.
 	 * To make this a bit easier, along with keeping organized, the program uses the 'SaveList' container inside the global 
 	 * container, in which each entry contains a key which holds a reference to where to find the given variable with relative 
-	 * ease. All the save list entries are looped through, and stored to UnityPrefs based on either of the following valueTypes:
+	 * ease. All the save list entries are looped through, and stored to PlayerPrefs based on either of the following valueTypes:
 	 * 
 	 * BOOL
 	 * INT
@@ -62,11 +62,11 @@ public class UserData
 	}
 	
 	/**
-	 * Load the user data from UnityPrefs. First the program looks for the VersionNumber flag, when the value in the prefs 'VersionNumber'
+	 * Load the user data from PlayerPrefs. First the program looks for the VersionNumber flag, when the value in the prefs 'VersionNumber'
 	 * does not match the 'VersionNumber' value in the Globals, the save will completely be reset. This is usefull when the 
 	 * saveList supports additional variables in new updates, which can's be done right from the prefs, thus the full reset.
 	 * When the cersion numbers do match, it will loop through the saveList, location the corresponding values in the global 
-	 * container and then update them aswell from UnityPrefs.
+	 * container and then update them aswell from PlayerPrefs.
 	 * */
 	public static void load()
 	{
