@@ -91,23 +91,23 @@ public class InterfaceScript : MonoBehaviour
 		GameObject.Find("CinematicTrackName").GetComponent<UILocalize>().key = "Track"+pGlobals.data.currentTrackNumber.ToString()+"NameText";
 		GameObject.Find("CompleteTrackName").GetComponent<UILocalize>().key = "Track"+pGlobals.data.currentTrackNumber.ToString()+"NameText";
 		
-		// raceMode 1, 2 and 3 select the race, time trial and crash course text. Any other value
+		// The race, time trial and crash course modes select their own text. Any other value
 		// leaves the keys empty, and InterfaceActive throws for it.
-		if(pGlobals.data.raceMode == 1)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.RACE)
 		{
 			challengeProgress = " 1/3";
 			challengeDescriptionKey = "ChallengeRaceGoalText";
 			challengeIcon = "Flag";
 			gameOverDescriptionKey = "GameOverRaceDescriptionText";
 		}
-		if(pGlobals.data.raceMode == 2)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.TIMETRIAL)
 		{
 			challengeProgress = " 2/3";
 			challengeDescriptionKey = "ChallengeTimeTrialGoalText";
 			challengeIcon = "Timer";
 			gameOverDescriptionKey = "GameOverTimeTrialDescriptionText";
 		}
-		if(pGlobals.data.raceMode == 3)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.CRASHCOURSE)
 		{
 			challengeProgress = " 3/3";
 			challengeDescriptionKey = "ChallengeCrashCourseGoalText";
@@ -337,11 +337,11 @@ public class InterfaceScript : MonoBehaviour
 			// Other normal modes continue without it, and any challenge returns to track select.
 			// The three conditions exclude each other, so exactly one fade runs.
 			case "ContinueButton": 
-				if (pGlobals.data.raceMode == 3 && pGlobals.data.challenge == -1)
+				if (pGlobals.data.raceMode == (int)Data.raceModes.CRASHCOURSE && pGlobals.data.challenge == -1)
 				{
 					GenericFunctionsScript.Fade("ToBlackAndComplete");
 				}
-				if (pGlobals.data.raceMode != 3 && pGlobals.data.challenge == -1)
+				if (pGlobals.data.raceMode != (int)Data.raceModes.CRASHCOURSE && pGlobals.data.challenge == -1)
 				{
 					GenericFunctionsScript.Fade("ToBlackAndContinue");
 				}
@@ -703,17 +703,17 @@ public class InterfaceScript : MonoBehaviour
         // and laps, and crash course shows time and stars.
         switch (pGlobals.data.raceMode)
         {
-  			case 1:
+  			case (int)Data.raceModes.RACE:
 				position.SetActiveRecursively(i);
 				lap.SetActiveRecursively(i);
 			break;
 	
-			case 2:
+			case (int)Data.raceModes.TIMETRIAL:
 				timer.SetActiveRecursively(i);
 				lap.SetActiveRecursively(i);
 			break;
 		
-			case 3:
+			case (int)Data.raceModes.CRASHCOURSE:
 				time.SetActiveRecursively(i);
 				stars.SetActiveRecursively(i);
 			break;
@@ -1207,7 +1207,7 @@ public class InterfaceScript : MonoBehaviour
 	/// Only the clock of the active mode turns red. Race mode has no countdown.
 	/// </summary>
 	public void TimeAlmostUp(){
-		if(pGlobals.data.raceMode == 2)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.TIMETRIAL)
 		{
 			GameObject go = GameObject.Find("TimerCurrent");
 			
@@ -1216,7 +1216,7 @@ public class InterfaceScript : MonoBehaviour
 				go.GetComponent<UILabel>().color = Color.red;
 			}
 		}
-		if(pGlobals.data.raceMode == 3)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.CRASHCOURSE)
 		{
 			GameObject go = GameObject.Find("TimeCurrent");
 			

@@ -147,14 +147,14 @@ public class MenuScript : MonoBehaviour
 		{
 			// Mode 2 is checked before mode 1. With the order reversed, a 1 would become 2 and
 			// then 3 in the same pass. Mode 3 is left as it is.
-			if(pGlobals.data.raceMode == 2)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.TIMETRIAL)
 			{
-				pGlobals.data.raceMode = 3;
+				pGlobals.data.raceMode = (int)Data.raceModes.CRASHCOURSE;
 			}
 			
-			if(pGlobals.data.raceMode == 1)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.RACE)
 			{
-				pGlobals.data.raceMode = 2;
+				pGlobals.data.raceMode = (int)Data.raceModes.TIMETRIAL;
 			}
 			
 			setTrackConsts();
@@ -167,15 +167,15 @@ public class MenuScript : MonoBehaviour
 		switch(pGlobals.globalsText["RaceMode"].s)
 		{
 			case "Race":
-				pGlobals.data.raceMode = 1;
+				pGlobals.data.raceMode = (int)Data.raceModes.RACE;
 				break;
 			
 			case "TimeTrial":
-				pGlobals.data.raceMode = 2;
+				pGlobals.data.raceMode = (int)Data.raceModes.TIMETRIAL;
 				break;
 			
 			case "CrashCourse":
-				pGlobals.data.raceMode = 3;
+				pGlobals.data.raceMode = (int)Data.raceModes.CRASHCOURSE;
 				break;
 			
 			default:
@@ -609,19 +609,19 @@ public class MenuScript : MonoBehaviour
 	
 	private void RaceModeButton()
 	{
-		pGlobals.data.raceMode = 1;
+		pGlobals.data.raceMode = (int)Data.raceModes.RACE;
 		Debug.Log("Race mode selected!");
 	}
 	
 	private void TimeTrialModeButton()
 	{
-		pGlobals.data.raceMode = 2;
+		pGlobals.data.raceMode = (int)Data.raceModes.TIMETRIAL;
 		Debug.Log("Time trial mode selected!");
 	}
 	
 	private void CrashCourseModeButton()
 	{
-		pGlobals.data.raceMode = 3;
+		pGlobals.data.raceMode = (int)Data.raceModes.CRASHCOURSE;
 		Debug.Log("Crash course mode selected!");
 	}
 
@@ -844,18 +844,18 @@ public class MenuScript : MonoBehaviour
 			
 			// In the track table, StarsToCollect and the AI list are read for every mode. Laps and
 			// time depend on the mode.
-			if(pGlobals.data.raceMode == 1)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.RACE)
 			{
 				pGlobals.data.lapsToDrive = pGlobals.sharedText["Track"].d["Track" + pGlobals.data.currentTrackNumber + pGlobals.data.difficulty].d["RaceLaps"].i;
 			}
 			
-			if(pGlobals.data.raceMode == 2)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.TIMETRIAL)
 			{
 				pGlobals.data.lapsToDrive = pGlobals.sharedText["Track"].d["Track" + pGlobals.data.currentTrackNumber + pGlobals.data.difficulty].d["TimeLaps"].i;
 				pGlobals.data.time = pGlobals.sharedText["Track"].d["Track" + pGlobals.data.currentTrackNumber + pGlobals.data.difficulty].d["TimeToBeat"].i;
 			}
 			
-			if(pGlobals.data.raceMode == 3)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.CRASHCOURSE)
 			{
 				pGlobals.data.time = pGlobals.sharedText["Track"].d["Track" + pGlobals.data.currentTrackNumber + pGlobals.data.difficulty].d["CrashCourseTime"].i;
 			}
@@ -888,9 +888,9 @@ public class MenuScript : MonoBehaviour
 				switch(switchMode)
 				{
 				// Only the Race mode of a challenge adds AI cars, and setDownloads fetches AI
-				// models only for raceMode 1.
+				// models only for a race.
 				case 0:
-					pGlobals.data.raceMode = 1;
+					pGlobals.data.raceMode = (int)Data.raceModes.RACE;
 					pGlobals.data.lapsToDrive = lChallenge["RaceLaps"].i;
 
 					List<DicEntry>	lAICars = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["AI"].l;
@@ -902,14 +902,14 @@ public class MenuScript : MonoBehaviour
 					break;
 				
 				case 1:
-					pGlobals.data.raceMode = 2;
+					pGlobals.data.raceMode = (int)Data.raceModes.TIMETRIAL;
 					pGlobals.data.lapsToDrive = lChallenge["TimeLaps"].i;
 					pGlobals.data.time = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["TimeToBeat"].i;
 					
 					break;
 				
 				case 2:
-					pGlobals.data.raceMode = 3;
+					pGlobals.data.raceMode = (int)Data.raceModes.CRASHCOURSE;
 					pGlobals.data.starsToCollect = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["StarsToCollect"].i;
 					pGlobals.data.time = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["CrashCourseTime"].i;
 					
@@ -957,7 +957,7 @@ public class MenuScript : MonoBehaviour
 		pBundleLoader.addDownload("Tracks", "Track" + pGlobals.sharedText["Track"].d["Track" + pGlobals.data.currentTrackNumber + pGlobals.data.difficulty].d["InternalTrack"].i);
 		pBundleLoader.addDownload("Cars", pGlobals.sharedText["Car"].d[pGlobals.data.playerCar].d["Model"].s);
 		
-		if(pGlobals.data.raceMode == 1)
+		if(pGlobals.data.raceMode == (int)Data.raceModes.RACE)
 		{
 			foreach(string carName in pGlobals.data.AICars)
 			{

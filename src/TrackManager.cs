@@ -251,7 +251,7 @@ public class TrackManager
 		// Instantiate destructible objects
 		{
 			// Destructibles are only spawned in star-collecting mode (mode 3).
-			if(pGlobals.data.raceMode == 3)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.CRASHCOURSE)
 			{
 				GameObject teObject = null;
 				foreach (GameObject cGameObject in pDestructibles)
@@ -572,7 +572,7 @@ public class TrackManager
 		if(subChallengeManager != null)
 		{
 			subChallengeManager.checkNumPlayerCarDestroyed();
-			if(pGlobals.data.raceMode == 2)
+			if(pGlobals.data.raceMode == (int)Data.raceModes.TIMETRIAL)
 			{
 				// check if the race times up
 				subChallengeManager.checkTimeFinish(pGlobals.data.timeLeft);
@@ -584,7 +584,7 @@ public class TrackManager
 	public void notifyLap(CarScript aCarScript, int aLap)
 	{
 		// lap (1) >= laps (1 or 5)
-		if(playerCar == aCarScript && pGlobals.data.raceMode != 3 && aLap <= pGlobals.data.lapsToDrive && !pGlobals.trackScript.isRaceFinished())
+		if(playerCar == aCarScript && pGlobals.data.raceMode != (int)Data.raceModes.CRASHCOURSE && aLap <= pGlobals.data.lapsToDrive && !pGlobals.trackScript.isRaceFinished())
 		{
 			if(aLap == pGlobals.data.lapsToDrive)
 			{
@@ -771,7 +771,7 @@ public class TrackManager
 	{
 		switch(pGlobals.data.raceMode)
 		{
-		case 1: // number of laps
+		case (int)Data.raceModes.RACE: // number of laps
 			// lapsMax passes lapsToDrive only after crossing the line on the final lap; winning
 			// requires first place.
 			if (playerCar.lapsMax > pGlobals.data.lapsToDrive)
@@ -779,7 +779,7 @@ public class TrackManager
 				finishRace(playerCar.racePosition == 1);
 			}
 			break;
-		case 2: // total time
+		case (int)Data.raceModes.TIMETRIAL: // total time
 			// The timer runs down only while the race is unfinished, since Update calls this only
 			// then.
 			pGlobals.data.timeLeft -= Time.deltaTime;
@@ -793,7 +793,7 @@ public class TrackManager
 				finishRace(true);
 			}
 			break;
-		case 3: // collect stars
+		case (int)Data.raceModes.CRASHCOURSE: // collect stars
 			pGlobals.data.timeLeft -= Time.deltaTime;
 			if (pGlobals.data.timeLeft <= 0)
 			{

@@ -136,18 +136,18 @@ public class TrackScript : MonoBehaviour
 		 * */
 		switch(pGlobals.data.raceMode)
 		{
-			case 1: //Race mode
+			case (int)Data.raceModes.RACE: //Race mode
 				setupAIs();
 				break;
 				
-			case 2: //TimeTrial mode
+			case (int)Data.raceModes.TIMETRIAL: //TimeTrial mode
 				// Both timed modes start with the full allowance, and Update's time-up warning
 				// reads timeLeft.
 				pGlobals.data.timeLeft = pGlobals.data.time;
 				
 				break;
 				
-			case 3: //Crash course
+			case (int)Data.raceModes.CRASHCOURSE: //Crash course
 				pGlobals.data.timeLeft = pGlobals.data.time;
 				pGlobals.data.collectedStars = 0;
 				
@@ -218,7 +218,7 @@ public class TrackScript : MonoBehaviour
 		
 	    // Ambient sound is skipped only on a retry of a free-play time trial or crash course,
 	    // since those also skip the intro in Update.
-	    if(pGlobals.data.retried == false || pGlobals.data.challenge != -1 || pGlobals.data.raceMode == 1)
+	    if(pGlobals.data.retried == false || pGlobals.data.challenge != -1 || pGlobals.data.raceMode == (int)Data.raceModes.RACE)
 		{
 			trackManager.camera.GetComponent<GlobalAudio>().playSound(Resources.Load("Audio/Ambient_SFX") as AudioClip, true, 0.8f);
 		}
@@ -238,7 +238,7 @@ public class TrackScript : MonoBehaviour
 				//Skip the intro cut scene by using the space bar, when the player used the retry button, 
 				//or when no challenge is transpiring outside of race mode
 				if(Input.GetKeyUp(KeyCode.Space) || pGlobals.data.retried || 
-					(pGlobals.data.challenge == -1 && pGlobals.data.raceMode != 1))
+					(pGlobals.data.challenge == -1 && pGlobals.data.raceMode != (int)Data.raceModes.RACE))
 				{
 					//Don' play sound when the retry button has skipped the intro
 					if(Input.GetKeyUp(KeyCode.Space))
@@ -312,15 +312,15 @@ public class TrackScript : MonoBehaviour
 					
 					switch(pGlobals.data.raceMode)
 					{
-						case 1:
+						case (int)Data.raceModes.RACE:
 							trackManager.camera.GetComponent<GlobalAudio>().playSound(Resources.Load("Audio/Race_Music") as AudioClip, true, 
 								pGlobals.sharedText["Misc"].d["MusicVolume"].f);
 							break;
-						case 2:
+						case (int)Data.raceModes.TIMETRIAL:
 							trackManager.camera.GetComponent<GlobalAudio>().playSound(Resources.Load("Audio/TimeTrial_Music") as AudioClip, true, 
 								pGlobals.sharedText["Misc"].d["MusicVolume"].f);
 							break;
-						case 3:
+						case (int)Data.raceModes.CRASHCOURSE:
 							trackManager.camera.GetComponent<GlobalAudio>().playSound(Resources.Load("Audio/CrashCourse_Music") as AudioClip, true, 
 								pGlobals.sharedText["Misc"].d["MusicVolume"].f);
 							break;	
@@ -417,8 +417,8 @@ public class TrackScript : MonoBehaviour
 				pTimeUpSeconds = iSeconds;
 				switch(pGlobals.data.raceMode)
 				{
-					case 2: 
-					case 3: 
+					case (int)Data.raceModes.TIMETRIAL: 
+					case (int)Data.raceModes.CRASHCOURSE: 
 						trackManager.camera.GetComponent<GlobalAudio>().playSound(Resources.Load("Audio/DamageWarning_SFX") as AudioClip, false, 1.0f);
 						interfaceScript.TimeAlmostUp();
 						break;
@@ -439,13 +439,13 @@ public class TrackScript : MonoBehaviour
 		//Stop race/time trial music
 		switch(pGlobals.data.raceMode)
 		{
-			case 1:
+			case (int)Data.raceModes.RACE:
 				pGlobals.data.interfaceAudio.stopSound("Race_Music");
 				break;
-			case 2:
+			case (int)Data.raceModes.TIMETRIAL:
 				pGlobals.data.interfaceAudio.stopSound("TimeTrial_Music");
 				break;
-			case 3:
+			case (int)Data.raceModes.CRASHCOURSE:
 				pGlobals.data.interfaceAudio.stopSound("CrashCourse_Music");
 				break;
 		}
@@ -464,13 +464,13 @@ public class TrackScript : MonoBehaviour
 			{
 				switch(pGlobals.data.raceMode)
 				{
-					case 1:
+					case (int)Data.raceModes.RACE:
 						pGlobals.data.winBonus = pTrack["RaceWinMoney"].i;
 						break;
-					case 2:
+					case (int)Data.raceModes.TIMETRIAL:
 						pGlobals.data.winBonus = pTrack["TimeWinMoney"].i;
 						break;
-					case 3:
+					case (int)Data.raceModes.CRASHCOURSE:
 						pGlobals.data.winBonus = pTrack["CrashWinMoney"].i;
 						updateUnlockTracks();
 						break;
@@ -534,13 +534,13 @@ public class TrackScript : MonoBehaviour
 		AudioSource iSound = null;
 		switch(pGlobals.data.raceMode)
 		{
-			case 1:
+			case (int)Data.raceModes.RACE:
 				iSound = pGlobals.data.interfaceAudio.getSound("Race_Music");
 				break;
-			case 2:
+			case (int)Data.raceModes.TIMETRIAL:
 				iSound = pGlobals.data.interfaceAudio.getSound("TimeTrial_Music");
 				break;
-			case 3:
+			case (int)Data.raceModes.CRASHCOURSE:
 				iSound = pGlobals.data.interfaceAudio.getSound("CrashCourse_Music");
 				break;
 		}
@@ -559,13 +559,13 @@ public class TrackScript : MonoBehaviour
 		AudioSource iSound = null;
 		switch(pGlobals.data.raceMode)
 		{
-			case 1:
+			case (int)Data.raceModes.RACE:
 				iSound = pGlobals.data.interfaceAudio.getSound("Race_Music");
 				break;
-			case 2:
+			case (int)Data.raceModes.TIMETRIAL:
 				iSound = pGlobals.data.interfaceAudio.getSound("TimeTrial_Music");
 				break;
-			case 3:
+			case (int)Data.raceModes.CRASHCOURSE:
 				iSound = pGlobals.data.interfaceAudio.getSound("CrashCourse_Music");
 				break;
 		}
@@ -612,8 +612,8 @@ public class TrackScript : MonoBehaviour
 		{
 			switch(pGlobals.data.raceMode)
 			{
-				case 1: //Race mode, always override to TimeTrial mode
-				case 2: //TimeTrial, conditional to whether or not the player aborted the race or if 
+				case (int)Data.raceModes.RACE: //Race mode, always override to TimeTrial mode
+				case (int)Data.raceModes.TIMETRIAL: //TimeTrial, conditional to whether or not the player aborted the race or if 
 						//it failed in tremendously
 					pGlobals.data.trackContinueOverride = true;
 					break;
