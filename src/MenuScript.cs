@@ -70,12 +70,6 @@ public class MenuScript : MonoBehaviour
 
 	private BundleLoader		pBundleLoader;
 	
-	/// <summary>
-	/// Built lazily on first use. Being static, it is shared by every instance and survives scene
-	/// reloads.
-	/// </summary>
-	private static Dictionary<string, int>	challengeModeIndices = null;
-	
 	public UILabel tipLabel;
 
 	public string selectedTrack = "DefaultTrackName";
@@ -872,24 +866,11 @@ public class MenuScript : MonoBehaviour
 			// must exist for it.
 			setTrack(lChallenge["Track"].i);
 			
-			//0 = Race; 1 = TimeTrial; 2 = CrashCourse
-			if(challengeModeIndices == null)
+			switch(lChallenge["Mode"].s)
 			{
-				challengeModeIndices = new Dictionary<string, int>(3);
-				challengeModeIndices.Add("Race", 0);
-				challengeModeIndices.Add("TimeTrial", 1);
-				challengeModeIndices.Add("CrashCourse", 2);
-			}
-
-			int switchMode;
-			string lMode = lChallenge["Mode"].s;
-			if(lMode != null && challengeModeIndices.TryGetValue(lMode, out switchMode))
-			{
-				switch(switchMode)
-				{
 				// Only the Race mode of a challenge adds AI cars, and setDownloads fetches AI
 				// models only for a race.
-				case 0:
+				case "Race":
 					pGlobals.data.raceMode = (int)Data.raceModes.RACE;
 					pGlobals.data.lapsToDrive = lChallenge["RaceLaps"].i;
 
@@ -901,24 +882,22 @@ public class MenuScript : MonoBehaviour
 					
 					break;
 				
-				case 1:
+				case "TimeTrial":
 					pGlobals.data.raceMode = (int)Data.raceModes.TIMETRIAL;
 					pGlobals.data.lapsToDrive = lChallenge["TimeLaps"].i;
 					pGlobals.data.time = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["TimeToBeat"].i;
 					
 					break;
 				
-				case 2:
+				case "CrashCourse":
 					pGlobals.data.raceMode = (int)Data.raceModes.CRASHCOURSE;
 					pGlobals.data.starsToCollect = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["StarsToCollect"].i;
 					pGlobals.data.time = pGlobals.sharedText["Challenges"].d["Challenge" + pGlobals.data.challenge].d["CrashCourseTime"].i;
 					
 					break;
-				}
-			}
-			else
-			{
-				throw new UnityException("Unknown mode in challenge");
+				
+				default:
+					throw new UnityException("Unknown mode in challenge");
 			}
 			
 			pGlobals.data.playerCar = lChallenge["PlayerCar"].s;
