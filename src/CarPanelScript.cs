@@ -514,9 +514,8 @@ public class CarPanelScript : MonoBehaviour {
 	
 	public void SelectSkin(GameObject go){	
 		
-		string tGoName = go.name;
 		// Button names are "Skin" plus a number, so "Skin3" gives "3".
-		skinNumberString = tGoName.Substring(4);
+		skinNumberString = go.name.Substring(4);
 		Debug.Log("SelectSkin: " + skinNumberString);
 		int skinNumber = int.Parse(skinNumberString);
 		

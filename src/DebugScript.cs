@@ -32,8 +32,7 @@ public class DebugScript : MonoBehaviour {
 			Debug.Log("Hit");
 			
 			// apply the force.
-			Vector3 appliedForce = new Vector3(0,force,0);
-			pBody.rigidbody.AddForce(appliedForce);
+			pBody.rigidbody.AddForce(new Vector3(0,force,0));
 		}
 	}
 }

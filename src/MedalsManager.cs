@@ -311,7 +311,7 @@ public class MedalsManager
   {
     // The sum covers the 24 car skin lists. A list added elsewhere is not counted unless it is
     // added here.
-    int iUnlockedSkins = pGlobals.globalsText["ADPSkins"].l.Count +
+    return pGlobals.globalsText["ADPSkins"].l.Count +
       pGlobals.globalsText["Baja4ASkins"].l.Count + pGlobals.globalsText["Baja1000Skins"].l.Count +
       pGlobals.globalsText["BajaBeetleSkins"].l.Count + pGlobals.globalsText["BigTruckSkins"].l.Count +
       pGlobals.globalsText["CamaroSkins"].l.Count + pGlobals.globalsText["ChevyNovaSkins"].l.Count +
@@ -324,7 +324,6 @@ public class MedalsManager
       pGlobals.globalsText["SchoolbusSkins"].l.Count + pGlobals.globalsText["SunstormSkins"].l.Count +
       pGlobals.globalsText["T1Skins"].l.Count + pGlobals.globalsText["TaxiSkins"].l.Count +
       pGlobals.globalsText["ViceSkins"].l.Count;
-    return iUnlockedSkins;
   }
 
   private int countUnlockedTracks(String aDifficulty)

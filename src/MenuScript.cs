@@ -212,9 +212,7 @@ public class MenuScript : MonoBehaviour
 	}
 
 	public bool wasLastChallengeCompleted() {
-		bool lNewChallengeAvialable = isNewChallengeAvialable();
-
-		if(lNewChallengeAvialable) {
+		if(isNewChallengeAvialable()) {
 			return false; // Last challenge is expired so it's "not completed"
 		} else {
 			return pGlobals.globalsText["LastPlayedChallengeSuccess"].b;
@@ -690,8 +688,7 @@ public class MenuScript : MonoBehaviour
 				
 				GameObject.Find("LoadingValueStroke").GetComponent<UILabel>().text = lValue + "%";
 				
-				float lValueFilled = pBundleLoader.getProgress();
-				loadingBarFill.fillAmount = lValueFilled;
+				loadingBarFill.fillAmount = pBundleLoader.getProgress();
 			}
 			break;
 		}
