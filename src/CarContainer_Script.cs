@@ -18,8 +18,8 @@ public class CarContainer_Script : MonoBehaviour {
 		target.spriteName = "CarOne1";
 	}
 	
-	public void UpdateCar(string x){
-		target.spriteName = x;	
+	public void UpdateCar(string spriteName){
+		target.spriteName = spriteName;	
 	}
 
 }

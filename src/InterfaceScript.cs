@@ -362,8 +362,8 @@ public class InterfaceScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// These methods are not called here. They are presumably reached by name once a fade finishes,
-	/// for example "ToBlackAndMenu" leading to QuitToMenu.
+	/// These methods are reached by name when a fade finishes (GenericFunctionsScript.Fade), for
+	/// example "ToBlackAndMenu" leading to QuitToMenu.
 	/// </summary>
 	void QuitToMenu()
 	{
@@ -656,45 +656,45 @@ public class InterfaceScript : MonoBehaviour
 	/// When turning on, hidden-only items are left alone. Status, stunts and nitro are managed by
 	/// their own calls, and wrongWay returns only if it was toggled on.
 	/// </summary>
-	public void InterfaceActive(bool i)
+	public void InterfaceActive(bool anActive)
 	{
-		interfaceActive = i;
+		interfaceActive = anActive;
 		
 		branding.SetActiveRecursively(true);
 		
-		controls.SetActiveRecursively(i);
-		score.SetActiveRecursively(i);
-		controls.SetActiveRecursively(i);
-		spedometer.SetActiveRecursively(i);
-		pickUps.SetActiveRecursively(i);
-		stuntComments.SetActiveRecursively(i);
+		controls.SetActiveRecursively(anActive);
+		score.SetActiveRecursively(anActive);
+		controls.SetActiveRecursively(anActive);
+		spedometer.SetActiveRecursively(anActive);
+		pickUps.SetActiveRecursively(anActive);
+		stuntComments.SetActiveRecursively(anActive);
 		// Sub-challenges are shown only during a challenge, where challenge is not -1.
 		if(pGlobals.data.challenge != -1) //currentChallenge is always -1 if it's a normal race
 		{
-			subChallenges.SetActiveRecursively(i);
+			subChallenges.SetActiveRecursively(anActive);
 		}
 		
-		if(i == false)
+		if(anActive == false)
 		{
-			status.SetActiveRecursively(i);
+			status.SetActiveRecursively(anActive);
 		}
-		if(i == false)
+		if(anActive == false)
 		{
-			stunts.SetActiveRecursively(i);
+			stunts.SetActiveRecursively(anActive);
 		}
-		if(i == false)
+		if(anActive == false)
 		{
-			wrongWay.SetActiveRecursively(i);
+			wrongWay.SetActiveRecursively(anActive);
 		}
-		if(i == true && wrongWayToggle == true)
+		if(anActive == true && wrongWayToggle == true)
 		{
-			wrongWay.SetActiveRecursively(i);
+			wrongWay.SetActiveRecursively(anActive);
 		}
-		if(i == false)
+		if(anActive == false)
 		{
 			nitro.SetActiveRecursively(false);
 		}		
-		if(i == true)
+		if(anActive == true)
 		{
 			UpdateNitros();
 		}
@@ -704,18 +704,18 @@ public class InterfaceScript : MonoBehaviour
         switch (pGlobals.data.raceMode)
         {
   			case (int)Data.raceModes.RACE:
-				position.SetActiveRecursively(i);
-				lap.SetActiveRecursively(i);
+				position.SetActiveRecursively(anActive);
+				lap.SetActiveRecursively(anActive);
 			break;
 	
 			case (int)Data.raceModes.TIMETRIAL:
-				timer.SetActiveRecursively(i);
-				lap.SetActiveRecursively(i);
+				timer.SetActiveRecursively(anActive);
+				lap.SetActiveRecursively(anActive);
 			break;
 		
 			case (int)Data.raceModes.CRASHCOURSE:
-				time.SetActiveRecursively(i);
-				stars.SetActiveRecursively(i);
+				time.SetActiveRecursively(anActive);
+				stars.SetActiveRecursively(anActive);
 			break;
 	
 			default:
