@@ -707,7 +707,7 @@ public class MenuScript : MonoBehaviour
 			
 			foreach (char c in input.ToCharArray())
 			{
-				if(c == "\n"[0] || c == "\r"[0])
+				if(c == '\n' || c == '\r')
 				{
 					if(pCheatText == "xformisthebest")
 					{
